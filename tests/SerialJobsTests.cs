@@ -1,0 +1,105 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Ports;
+using System.Threading;
+using System.Windows.Forms;
+using COM_update.Stubs;
+using Xunit;
+
+namespace COM_update.Tests
+{
+    // Starts the RTK receiver stand-in and the DataReceived stand-in; the test command preloads
+    // stubs/ptyserial.so so that Mono can open the stand-in's pseudo-terminal.
+    public class ReceiverFixture : IDisposable
+    {
+        public const string Port = "/dev/ttyUSB7";
+        public const string Version = "V3.0.2.9";
+        private readonly Process receiver;
+
+        public ReceiverFixture()
+        {
+            string script = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/rtk_receiver.py"));
+            receiver = Process.Start(new ProcessStartInfo("python3", script + " " + Port + " " + Version) { UseShellExecute = false });
+            SerialJobsTests.WaitFor(() => File.Exists(Port));
+            SerialEvents.Start();
+        }
+
+        public void Dispose()
+        {
+            receiver.Kill();
+        }
+    }
+
+    public class SerialJobsTests : IClassFixture<ReceiverFixture>
+    {
+        internal static void WaitFor(Func<bool> done)
+        {
+            Stopwatch waited = Stopwatch.StartNew();
+            while (!done() && waited.ElapsedMilliseconds < 5000)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        private static Form1 OpenForm()
+        {
+            Form1 form = new Form1();
+            form.Show();
+            Form1Tests.Field<ComboBox>(form, "comboBox2").SelectedItem = ReceiverFixture.Port;
+            Form1Tests.Field<Button>(form, "button2").PerformClick();
+            return form;
+        }
+
+        [Fact]
+        public void OpenThenClose()
+        {
+            using (Form1 form = OpenForm())
+            {
+                Button button2 = Form1Tests.Field<Button>(form, "button2");
+                SerialPort port = Form1Tests.Field<SerialPort>(form, "serialPort1");
+                Assert.True(port.IsOpen);
+                Assert.Equal(115200, port.BaudRate);
+                Assert.Equal("关闭串口", button2.Text);
+                button2.PerformClick();
+                Assert.False(port.IsOpen);
+                Assert.Equal("打开串口", button2.Text);
+            }
+        }
+
+        [Fact]
+        public void VersionShown()
+        {
+            using (Form1 form = OpenForm())
+            {
+                TextBox version = Form1Tests.Field<TextBox>(form, "textBox2");
+                Form1Tests.Field<Button>(form, "button1").PerformClick();
+                WaitFor(() => version.Text != "");
+                Assert.Equal(ReceiverFixture.Version, version.Text);
+            }
+        }
+
+        [Fact]
+        public void UpgradeOf1000Bytes()
+        {
+            string image = Path.GetTempFileName();
+            byte[] data = new byte[1000];
+            new Random(7).NextBytes(data);
+            File.WriteAllBytes(image, data);
+            using (Form1 form = OpenForm())
+            {
+                Form1.filename = image;
+                Form1Tests.Field<TextBox>(form, "textBox1").Text = image;
+                Label status = Form1Tests.Field<Label>(form, "label6");
+                ProgressBar progress = Form1Tests.Field<ProgressBar>(form, "progressBar1");
+                Form1Tests.Field<Button>(form, "button4").PerformClick();
+                WaitFor(() => status.Text == "升级成功！");
+                Assert.Equal("升级成功！", status.Text);
+                Assert.Equal(progress.Maximum, progress.Value);
+                Assert.Equal(3, progress.Maximum);
+            }
+            File.Delete(image);
+        }
+    }
+}
