@@ -1,7 +1,9 @@
 // Stand-in for SerialPort.DataReceived, which Mono never raises: its internal
 // SerialPort.OnDataReceived has no caller. A background thread raises it, through that internal
-// method, for each SerialPort field of each open form, once each time new bytes wait, on the
-// worker thread as .NET Framework does. On Windows COM_update.exe runs alone, without this.
+// method, for each SerialPort field of each open form, on the worker thread as .NET Framework
+// does: once when bytes wait, and again only after the form's thread has handled that raise,
+// since Mono's ReadExisting, unlike .NET's, blocks when no byte waits.
+// On Windows COM_update.exe runs alone, without this.
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
@@ -36,7 +38,7 @@ namespace COM_update.Stubs
 
         private static void Watch()
         {
-            Dictionary<SerialPort, int> waiting = new Dictionary<SerialPort, int>();
+            HashSet<SerialPort> raised = new HashSet<SerialPort>();
             while (true)
             {
                 Thread.Sleep(10);
@@ -58,21 +60,22 @@ namespace COM_update.Stubs
                         {
                             continue;
                         }
-                        int before;
-                        waiting.TryGetValue(port, out before);
-                        int now;
                         try
                         {
-                            now = port.IsOpen ? port.BytesToRead : 0;
+                            lock (raised)
+                            {
+                                if (!port.IsOpen || port.BytesToRead == 0 || !raised.Add(port))
+                                {
+                                    continue;
+                                }
+                            }
+                            OnDataReceived.Invoke(port, new[] { CharsArgs });
+                            // Queued behind what the handler queued on the form's thread.
+                            form.BeginInvoke(new MethodInvoker(() => { lock (raised) raised.Remove(port); }));
                         }
                         catch (Exception)
                         {
-                            now = 0; // the UI thread closed the port meanwhile
-                        }
-                        waiting[port] = now;
-                        if (now > before)
-                        {
-                            OnDataReceived.Invoke(port, new[] { CharsArgs });
+                            lock (raised) raised.Remove(port); // the port or form closed meanwhile
                         }
                     }
                 }

@@ -20,8 +20,8 @@ namespace COM_update.Tests
         public ReceiverFixture()
         {
             string script = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/rtk_receiver.py"));
-            receiver = Process.Start(new ProcessStartInfo("python3", script + " " + Port + " " + Version) { UseShellExecute = false });
-            SerialJobsTests.WaitFor(() => File.Exists(Port));
+            receiver = Process.Start(new ProcessStartInfo("python3", script + " " + Port + " " + Version) { UseShellExecute = false, RedirectStandardOutput = true });
+            receiver.StandardOutput.ReadLine(); // printed once the port is linked
             SerialEvents.Start();
         }
 
@@ -33,10 +33,11 @@ namespace COM_update.Tests
 
     public class SerialJobsTests : IClassFixture<ReceiverFixture>
     {
-        internal static void WaitFor(Func<bool> done)
+        // Pumps the message loop, as the program's own would, until done or the time is up.
+        private static void WaitFor(Func<bool> done, int milliseconds = 5000)
         {
             Stopwatch waited = Stopwatch.StartNew();
-            while (!done() && waited.ElapsedMilliseconds < 5000)
+            while (!done() && waited.ElapsedMilliseconds < milliseconds)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
@@ -49,6 +50,7 @@ namespace COM_update.Tests
             form.Show();
             Form1Tests.Field<ComboBox>(form, "comboBox2").SelectedItem = ReceiverFixture.Port;
             Form1Tests.Field<Button>(form, "button2").PerformClick();
+            WaitFor(() => false, 300); // lets the receiver's connect reply be handled
             return form;
         }
 
