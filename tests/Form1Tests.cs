@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
-using COM_update;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
