@@ -5,11 +5,13 @@ Opens a pseudo-terminal in raw mode, links its slave at a /dev/ttyUSB* name so t
 SerialPort.GetPortNames lists it, and answers COM_update's commands:
   RTK__reboot     no reply
   RTK_connect     "Connect Sucess"
-  version_get     "version:" and the version, in one write
+  version_get     "version:" and the version
   update_RTK_APP  then the image in one burst, a pause, and its CRC-32 as signed decimal text:
                   "CRC32 check right" and, after flashing, "update_OK" when the CRC-32 of the
                   bytes received here matches; "CRC32 check error" when it does not.
-Usage: rtk_receiver.py [link, default /dev/ttyUSB0] [version, default V2.1.0.7]
+Each reply ends with CR LF (Form1 drops a connect reply once it is over 15 characters) and goes
+out in one write, or in pieces of a given size 20 ms apart, as a serial line may deliver it.
+Usage: rtk_receiver.py [link, default /dev/ttyUSB0] [version, default V2.1.0.7] [piece size]
 """
 import os
 import select
@@ -20,6 +22,15 @@ import tty
 import zlib
 
 COMMANDS = (b"RTK__reboot", b"RTK_connect", b"version_get", b"update_RTK_APP")
+PIECE = int(sys.argv[3]) if len(sys.argv) > 3 else 0
+
+
+def reply(fd, data):
+    data += b"\r\n"
+    size = PIECE or len(data)
+    for at in range(0, len(data), size):
+        os.write(fd, data[at:at + size])
+        time.sleep(0.02 if PIECE else 0)
 
 
 def read_until_quiet(fd, pending, quiet):
@@ -41,11 +52,11 @@ def upgrade(fd, pending):
     except ValueError:
         right = False
     if not right:
-        os.write(fd, b"CRC32 check error")
+        reply(fd, b"CRC32 check error")
         return
-    os.write(fd, b"CRC32 check right")
+    reply(fd, b"CRC32 check right")
     time.sleep(1)
-    os.write(fd, b"update_OK")
+    reply(fd, b"update_OK")
 
 
 def serve(fd, version):
@@ -60,9 +71,9 @@ def serve(fd, version):
             at, command = min(found)
             buffer = buffer[at + len(command):]
             if command == b"RTK_connect":
-                os.write(fd, b"Connect Sucess")
+                reply(fd, b"Connect Sucess")
             elif command == b"version_get":
-                os.write(fd, b"version:" + version)
+                reply(fd, b"version:" + version)
             elif command == b"update_RTK_APP":
                 upgrade(fd, buffer)
                 buffer = b""
