@@ -236,11 +236,16 @@ namespace COM_update
                 // Rec and the controls onto the UI thread.
                 this.BeginInvoke(new EventHandler((s, args) =>
                 {
+                    // The port may have been closed since this was queued.
+                    if (!serialPort1.IsOpen)
+                    {
+                        return;
+                    }
                     Receive_buff = serialPort1.ReadExisting();
                     Rec += Receive_buff;
-                    // Waits until text has arrived past the marker, then takes the 8 characters
-                    // after the last "version:".
-                    if (get_version == 1 && Rec.Contains("version:") && Rec.Length >= Rec.IndexOf("version:") + 13)
+                    // Waits until the 8 characters after the last "version:" have arrived, then
+                    // takes them.
+                    if (get_version == 1 && Rec.Contains("version:") && Rec.Length >= Rec.LastIndexOf("version:") + 16)
                     {
                         textBox2.Text = "";
                         textBox2.Text = Rec.Substring(Rec.LastIndexOf("version:") + 8, 8);
@@ -249,7 +254,7 @@ namespace COM_update
                     }
                     if (Rec.Contains("version:"))
                     {
-                        if (Rec.Length >= Rec.IndexOf("version:") + 13)
+                        if (Rec.Length >= Rec.LastIndexOf("version:") + 16)
                         {
                             textBox2.Text = "";
                             textBox2.Text = Rec.Substring(Rec.LastIndexOf("version:") + 8, 8);
@@ -259,7 +264,6 @@ namespace COM_update
                     }
                     else if (send_done_flag == 1)
                     {
-                        Rec += Receive_buff;
                         // Any of these words in a reply longer than 10 characters counts as the
                         // checksum being acknowledged, and timer2 reports it on its next tick.
                         if (Rec.Length > 10 && (Rec.Contains("check") || Rec.Contains("CRC32") || Rec.Contains("right")))
@@ -271,7 +275,6 @@ namespace COM_update
                     }
                     else
                     {
-                        Rec += Receive_buff;
                         if (Rec.Length > 15)
                         {
                             if (Rec.Contains("Connect") || Rec.Contains("Sucess"))

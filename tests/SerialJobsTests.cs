@@ -14,20 +14,31 @@ namespace COM_update.Tests
     public class ReceiverFixture : IDisposable
     {
         public const string Port = "/dev/ttyUSB7";
+        // This one sends each reply in 3-byte pieces, as a serial line may deliver it.
+        public const string PortInPieces = "/dev/ttyUSB8";
         public const string Version = "V3.0.2.9";
-        private readonly Process receiver;
+        private readonly Process[] receivers;
 
         public ReceiverFixture()
         {
-            string script = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/rtk_receiver.py"));
-            receiver = Process.Start(new ProcessStartInfo("python3", script + " " + Port + " " + Version) { UseShellExecute = false, RedirectStandardOutput = true });
-            receiver.StandardOutput.ReadLine(); // printed once the port is linked
+            receivers = new[] { StartReceiver(Port + " " + Version), StartReceiver(PortInPieces + " " + Version + " 3") };
             SerialEvents.Start();
+        }
+
+        private static Process StartReceiver(string arguments)
+        {
+            string script = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/rtk_receiver.py"));
+            Process receiver = Process.Start(new ProcessStartInfo("python3", script + " " + arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+            receiver.StandardOutput.ReadLine(); // printed once the port is linked
+            return receiver;
         }
 
         public void Dispose()
         {
-            receiver.Kill();
+            foreach (Process receiver in receivers)
+            {
+                receiver.Kill();
+            }
         }
     }
 
@@ -44,11 +55,11 @@ namespace COM_update.Tests
             }
         }
 
-        private static Form1 OpenForm()
+        private static Form1 OpenForm(string port = ReceiverFixture.Port)
         {
             Form1 form = new Form1();
             form.Show();
-            Form1Tests.Field<ComboBox>(form, "comboBox2").SelectedItem = ReceiverFixture.Port;
+            Form1Tests.Field<ComboBox>(form, "comboBox2").SelectedItem = port;
             Form1Tests.Field<Button>(form, "button2").PerformClick();
             WaitFor(() => false, 300); // lets the receiver's connect reply be handled
             return form;
@@ -70,10 +81,12 @@ namespace COM_update.Tests
             }
         }
 
-        [Fact]
-        public void VersionShown()
+        [Theory]
+        [InlineData(ReceiverFixture.Port)]
+        [InlineData(ReceiverFixture.PortInPieces)]
+        public void VersionShown(string port)
         {
-            using (Form1 form = OpenForm())
+            using (Form1 form = OpenForm(port))
             {
                 TextBox version = Form1Tests.Field<TextBox>(form, "textBox2");
                 Form1Tests.Field<Button>(form, "button1").PerformClick();
