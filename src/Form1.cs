@@ -288,6 +288,9 @@ namespace COM_update
                         {
                             label6.Text = "升级成功！";
                             update_flag = true;
+                            // timer2 may have stopped at the checksum acknowledgement; restarted, it
+                            // reports this on its next tick.
+                            timer2.Enabled = true;
                             Rec = "";
                         }
                     }
@@ -330,11 +333,14 @@ namespace COM_update
             if (CRC32_flag == 1)
             {
                 timer2.Enabled = false;
+                time2_count = 0;
                 CRC32_flag = 0;
                 label6.Text = "固件上传成功，正在升级...";
             }
             if (update_flag)
             {
+                timer2.Enabled = false;
+                time2_count = 0;
                 label6.Text = "升级成功！";
                 MessageBox.Show("升级成功！\r\n");
                 update_flag = false;

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using COM_update.Stubs;
@@ -55,6 +58,21 @@ namespace COM_update.Tests
             }
         }
 
+        // Closes each message box, as a user would, and keeps what it said.
+        private static System.Windows.Forms.Timer CloseMessageBoxes(List<string> said)
+        {
+            System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 50, Enabled = true };
+            closer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => !(f is Form1)).ToArray())
+                {
+                    said.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                    box.Close();
+                }
+            };
+            return closer;
+        }
+
         private static Form1 OpenForm(string port = ReceiverFixture.Port)
         {
             Form1 form = new Form1();
@@ -95,24 +113,34 @@ namespace COM_update.Tests
             }
         }
 
-        [Fact]
-        public void UpgradeOf1000Bytes()
+        // Five upgrades in one session, as when one receiver after another is flashed: each ends
+        // in the success box, and none in the checksum timeout (10 ticks, counted anew each time).
+        [Theory]
+        [InlineData(ReceiverFixture.Port, 5)]
+        [InlineData(ReceiverFixture.PortInPieces, 1)]
+        public void UpgradeOf1000Bytes(string port, int upgrades)
         {
             string image = Path.GetTempFileName();
             byte[] data = new byte[1000];
             new Random(7).NextBytes(data);
             File.WriteAllBytes(image, data);
-            using (Form1 form = OpenForm())
+            List<string> said = new List<string>();
+            using (CloseMessageBoxes(said))
+            using (Form1 form = OpenForm(port))
             {
                 Form1.filename = image;
                 Form1Tests.Field<TextBox>(form, "textBox1").Text = image;
                 Label status = Form1Tests.Field<Label>(form, "label6");
                 ProgressBar progress = Form1Tests.Field<ProgressBar>(form, "progressBar1");
-                Form1Tests.Field<Button>(form, "button4").PerformClick();
-                WaitFor(() => status.Text == "升级成功！");
-                Assert.Equal("升级成功！", status.Text);
-                Assert.Equal(progress.Maximum, progress.Value);
-                Assert.Equal(3, progress.Maximum);
+                for (int i = 1; i <= upgrades; i++)
+                {
+                    Form1Tests.Field<Button>(form, "button4").PerformClick();
+                    WaitFor(() => said.Count == i);
+                    Assert.Equal(Enumerable.Repeat("升级成功！\r\n", i), said);
+                    Assert.Equal("升级成功！", status.Text);
+                    Assert.Equal(progress.Maximum, progress.Value);
+                    Assert.Equal(3, progress.Maximum);
+                }
             }
             File.Delete(image);
         }
