@@ -129,6 +129,7 @@ namespace COM_update
             byte[] chunk = new byte[0];
             textBox2.Text = "";
             FileInfo fileInfo = null;
+            FileStream sendStream = null;
             try
             {
                 if (!serialPort1.IsOpen)
@@ -144,7 +145,6 @@ namespace COM_update
                     return;
                 }
                 fileInfo = new FileInfo(filename);
-                FileStream sendStream;
                 BinaryReader sendReader;
                 if (fileInfo != null && fileInfo.Exists)
                 {
@@ -223,6 +223,10 @@ namespace COM_update
             {
                 MessageBox.Show("升级失败,请重启软件后重试\r\n");
                 progressBar1.Value = 0;
+                if (sendStream != null)
+                {
+                    sendStream.Close();
+                }
                 serialPort1.Close();
                 button2.UseVisualStyleBackColor = true;
             }
