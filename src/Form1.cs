@@ -125,8 +125,8 @@ namespace COM_update
         private void button4_Click(object sender, EventArgs e)
         {
             int remaining, chunkSize;
-            byte[] fileData = new byte[0];
-            byte[] chunk = new byte[0];
+            byte[] fileData;
+            byte[] chunk;
             textBox2.Text = "";
             FileInfo fileInfo = null;
             FileStream sendStream = null;
@@ -670,7 +670,7 @@ namespace COM_update
                 // Table-driven CRC-32 with the reflected polynomial 0xEDB88320, initial value all
                 // ones and a final inversion, the common zip/Ethernet form. The ASCII bytes
                 // "123456789" give 0xCBF43926.
-                crc = (crc >> 8) ^ Crc32Table[((int)crc & 0xFF) ^ buffer[i]];
+                crc = (crc >> 8) ^ Crc32Table[(crc & 0xFF) ^ buffer[i]];
             }
             return crc ^ uint.MaxValue;
         }
